@@ -1,0 +1,84 @@
+using System.Net;
+using System.Net.Sockets;
+using Updater;
+using Xunit;
+
+public class UpdaterTests
+{
+#if DEBUG
+    const string ManifestPath = "/Update/Debug/UpdateTest.xml";
+#else
+    const string ManifestPath = "/Update/Release/UpdateTest.xml";
+#endif
+
+    static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // Serves the manifest once on a loopback port and returns the events of one CheckForUpdate.
+    static List<BoolArgs> Check(string manifest, string currentVersion, bool notifyIfFalse, string applicationName = "UpdaterTests")
+    {
+        var url = "http://127.0.0.1:" + FreePort();
+        using var server = new HttpListener();
+        server.Prefixes.Add(url + "/");
+        server.Start();
+        var serving = Task.Run(() =>
+        {
+            var context = server.GetContext();
+            if (context.Request.Url!.AbsolutePath.EndsWith(ManifestPath))
+                context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes(manifest));
+            else
+                context.Response.StatusCode = 404;
+            context.Response.Close();
+        });
+        var updater = new Updater.Updater(url, applicationName, UseHttps: true) { AcctualVersion = currentVersion };
+        var events = new List<BoolArgs>();
+        updater.UpdateAvailable += (sender, e) => events.Add(e);
+        updater.CheckForUpdate(notifyIfFalse);
+        serving.Wait();
+        return events;
+    }
+
+    [Fact]
+    public void RefusesPlainHttpUrlAndCompletesAnAcceptedOne()
+    {
+        Assert.Throws<UnauthorizedAccessException>(() => new Updater.Updater("http://127.0.0.1/", "UpdaterTests"));
+        var updater = new Updater.Updater("https://127.0.0.1", "UpdaterTests");
+        Assert.Equal("https://127.0.0.1/", updater.UpdateUrl);
+        Assert.Equal(typeof(BoolArgs).Assembly.GetName().Version!.ToString(), updater.AcctualVersion);
+    }
+
+    [Fact]
+    public void HigherVersionRaisesUpdateAvailable()
+    {
+        var e = Assert.Single(Check("{\"Version\": \"1.2.0.0\", \"DeployDate\": \"2026-12-01\", \"Force\": false}", "1.0.0.0", false));
+        Assert.True(e.UpdateAvailable);
+        Assert.False(e.ForceUpdate);
+        Assert.True(e.ShowNotification);
+    }
+
+    [Theory]
+    [InlineData("1.0.0.0", "false", "1.0.0.0", false, false, false)]
+    [InlineData("0.9.0.0", "true", "1.0.0.0", false, true, true)]
+    [InlineData("1.0.0.0", "false", "1.0.0.0-beta", false, true, false)]
+    public void CheckRules(string version, string force, string currentVersion, bool notifyIfFalse, bool updateAvailable, bool forceUpdate)
+    {
+        var e = Assert.Single(Check("{\"Version\": \"" + version + "\", \"Force\": " + force + "}", currentVersion, notifyIfFalse));
+        Assert.Equal(updateAvailable, e.UpdateAvailable);
+        Assert.Equal(forceUpdate, e.ForceUpdate);
+        Assert.Equal(updateAvailable || notifyIfFalse, e.ShowNotification);
+    }
+
+    [Fact]
+    public void MissingApplicationNameRaisesError()
+    {
+        var e = Check("{\"Version\": \"1.0.0.0\"}", "1.0.0.0", false, null!)[0];
+        Assert.False(e.UpdateAvailable);
+        Assert.Equal("Fehler: Application name wurde nicht gesetzt", e.Text);
+    }
+}
