@@ -36,11 +36,16 @@ public class UpdaterTests
                 context.Response.StatusCode = 404;
             context.Response.Close();
         });
-        var updater = new Updater.Updater(url, applicationName, UseHttps: true) { AcctualVersion = currentVersion };
+        var events = Events(new Updater.Updater(url, applicationName, UseHttps: true) { AcctualVersion = currentVersion }, notifyIfFalse);
+        serving.Wait();
+        return events;
+    }
+
+    static List<BoolArgs> Events(Updater.Updater updater, bool notifyIfFalse)
+    {
         var events = new List<BoolArgs>();
         updater.UpdateAvailable += (sender, e) => events.Add(e);
         updater.CheckForUpdate(notifyIfFalse);
-        serving.Wait();
         return events;
     }
 
@@ -80,5 +85,15 @@ public class UpdaterTests
         var e = Check("{\"Version\": \"1.0.0.0\"}", "1.0.0.0", false, null!)[0];
         Assert.False(e.UpdateAvailable);
         Assert.Equal("Fehler: Application name wurde nicht gesetzt", e.Text);
+    }
+
+    [Fact]
+    public void UnreachableServerIsLogged()
+    {
+        var log = Path.Combine(Path.GetTempPath(), "UpdaterTestsUnreachable.log");
+        File.Delete(log);
+        var port = FreePort();
+        Assert.Empty(Events(new Updater.Updater("http://127.0.0.1:" + port, "UpdaterTestsUnreachable", UseHttps: true), true));
+        Assert.Contains("127.0.0.1:" + port, File.ReadAllText(log));
     }
 }
