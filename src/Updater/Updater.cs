@@ -52,6 +52,7 @@ namespace Updater
                 {
                     UpdaterEventHandler(this, new BoolArgs(false, false, NotifyIfFalse, "Fehler: Application name wurde nicht gesetzt"));
                 }
+                return;
             }
 #if DEBUG
             var updaterfilename = UpdateUrl + "/Update/Debug/UpdateTest.xml";
@@ -61,8 +62,9 @@ namespace Updater
             try
             {
                 var webrequest = WebRequest.CreateHttp(updaterfilename);
-                var responese = webrequest.GetResponse();
-                var responestring = new StreamReader(responese.GetResponseStream()).ReadToEnd();
+                string responestring;
+                using (var responese = webrequest.GetResponse())
+                    responestring = new StreamReader(responese.GetResponseStream()).ReadToEnd();
                 var pm = Newtonsoft.Json.JsonConvert.DeserializeObject<Update>(responestring);
 
                 var neuversion = NewIsHigherVersion(AcctualVersion, pm.Version);
@@ -92,6 +94,7 @@ namespace Updater
                 var headrequest = HttpWebRequest.Create(url);
                 var headresponse = headrequest.GetResponse();
                 var status = headresponse.GetResponseStream();
+                headresponse.Close();
                 return true;
             }
             catch (Exception e)
@@ -114,11 +117,12 @@ namespace Updater
 
                 if (charUpdate1.Any() && !charUpdate2.Any())
                     return true;
-                var intUpdate1 = from c in cVersion where Char.IsDigit(c) select c;
-                var intUpdate2 = from c in nVersion where Char.IsDigit(c) select c;
+                // each part's digits padded to 7 places and 4 parts, so 1.10 compares above 1.9 and below 2.0
+                var intUpdate1 = from p in currentVersion.Split('.') select new string(p.Where(Char.IsDigit).ToArray()).PadLeft(7, '0');
+                var intUpdate2 = from p in newVersion.Split('.') select new string(p.Where(Char.IsDigit).ToArray()).PadLeft(7, '0');
 
-                string intUpdateCurrent = new string(intUpdate1.ToArray());
-                string intUpdateNew = new string(intUpdate2.ToArray());
+                string intUpdateCurrent = string.Concat(intUpdate1).PadRight(28, '0');
+                string intUpdateNew = string.Concat(intUpdate2).PadRight(28, '0');
 
                 Decimal decUpdate1;
                 Decimal decUpdate2;

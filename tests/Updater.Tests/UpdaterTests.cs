@@ -21,7 +21,7 @@ public class UpdaterTests
     }
 
     // Serves the manifest once on a loopback port and returns the events of one CheckForUpdate.
-    static List<BoolArgs> Check(string manifest, string currentVersion, bool notifyIfFalse, string applicationName = "UpdaterTests")
+    static List<BoolArgs> Check(string manifest, string currentVersion, bool notifyIfFalse)
     {
         var url = "http://127.0.0.1:" + FreePort();
         using var server = new HttpListener();
@@ -36,7 +36,7 @@ public class UpdaterTests
                 context.Response.StatusCode = 404;
             context.Response.Close();
         });
-        var events = Events(new Updater.Updater(url, applicationName, UseHttps: true) { AcctualVersion = currentVersion }, notifyIfFalse);
+        var events = Events(new Updater.Updater(url, "UpdaterTests", UseHttps: true) { AcctualVersion = currentVersion }, notifyIfFalse);
         serving.Wait();
         return events;
     }
@@ -71,6 +71,7 @@ public class UpdaterTests
     [InlineData("1.0.0.0", "false", "1.0.0.0", false, false, false)]
     [InlineData("0.9.0.0", "true", "1.0.0.0", false, true, true)]
     [InlineData("1.0.0.0", "false", "1.0.0.0-beta", false, true, false)]
+    [InlineData("1.10.0.0", "false", "2.0.0.0", false, false, false)]
     public void CheckRules(string version, string force, string currentVersion, bool notifyIfFalse, bool updateAvailable, bool forceUpdate)
     {
         var e = Assert.Single(Check("{\"Version\": \"" + version + "\", \"Force\": " + force + "}", currentVersion, notifyIfFalse));
@@ -82,7 +83,7 @@ public class UpdaterTests
     [Fact]
     public void MissingApplicationNameRaisesError()
     {
-        var e = Check("{\"Version\": \"1.0.0.0\"}", "1.0.0.0", false, null!)[0];
+        var e = Assert.Single(Events(new Updater.Updater("http://127.0.0.1:" + FreePort(), null!, UseHttps: true), false));
         Assert.False(e.UpdateAvailable);
         Assert.Equal("Fehler: Application name wurde nicht gesetzt", e.Text);
     }
